@@ -1,0 +1,153 @@
+using Emgu.CV;
+using Emgu.CV.Structure;
+using Emgu.CV.CvEnum;
+
+namespace Anpr.Engine
+{
+    /// <summary>
+    /// Holds one value per row or per column of a single-channel byte matrix, with the largest and
+    /// smallest values and the index where each first occurs.
+    /// </summary>
+    internal sealed class ChannelStats
+    {
+        /// <summary>
+        /// Only the Matrix passed in is read. byColumns chooses which branch slices it, and the
+        /// length of values always equals count.
+        /// </summary>
+        public ChannelStats(Matrix<byte> matrix, bool byColumns)
+        {
+            if (byColumns)
+            {
+                count = ek.bhn(matrix);
+                values = new int[count];
+                // Each slot of values is written exactly once, at its own index.
+                for (int index = Literals.abl(20724); index < count; index += Literals.abl(20728))
+                {
+                    Matrix<byte> line = jq.bsm(matrix, index);
+                    values[index] = lh.bwa(line);
+                    // The comparisons are strict, so when values tie, the earliest index keeps the
+                    // record.
+                    if (maxValue < values[index])
+                        maxValue = values[index];
+                    if (minValue > values[index])
+                        minValue = values[index];
+                }
+            }
+            else
+            {
+                count = cq.bdz(matrix);
+                values = new int[count];
+                for (int index = Literals.abl(20732); index < count; index += Literals.abl(20736))
+                {
+                    Matrix<byte> line = nc.bzs(matrix, index);
+                    values[index] = lh.bwa(line);
+                    if (maxValue < values[index])
+                    {
+                        maxValue = values[index];
+                        maxIndex = index;
+                    }
+                    if (minValue > values[index])
+                    {
+                        minValue = values[index];
+                        minIndex = index;
+                    }
+                }
+            }
+        }
+
+        public ChannelStats(Mat image, bool byColumns)
+        {
+            // The extremes are re-seeded from Literals before scanning. If count is zero the loop
+            // never runs, and these seeds are what MaxValue, MinValue, MaxIndex and MinIndex
+            // return.
+            maxValue = Literals.abl(20740);
+            minValue = Literals.abl(20744);
+            maxIndex = Literals.abl(20748);
+            minIndex = Literals.abl(20752);
+            // The scan slices this new byte matrix sized from the image, not the Mat itself.
+            Matrix<byte> matrix = new Matrix<byte>(ga.bkz(image), co.bdv(image), Literals.abl(20756));
+            gc.bld(image, matrix, null);
+            if (byColumns)
+            {
+                count = ek.bhn(matrix);
+                values = new int[count];
+                for (int index = Literals.abl(20760); index < count; index += Literals.abl(20764))
+                {
+                    Matrix<byte> line = jq.bsm(matrix, index);
+                    values[index] = lh.bwa(line);
+                    if (maxValue < values[index])
+                    {
+                        maxValue = values[index];
+                        maxIndex = index;
+                    }
+                    if (minValue > values[index])
+                    {
+                        minValue = values[index];
+                        minIndex = index;
+                    }
+                }
+            }
+            else
+            {
+                count = cq.bdz(matrix);
+                values = new int[count];
+                for (int index = Literals.abl(20768); index < count; index += Literals.abl(20772))
+                {
+                    Matrix<byte> line = nc.bzs(matrix, index);
+                    values[index] = lh.bwa(line);
+                    if (maxValue < values[index])
+                    {
+                        maxValue = values[index];
+                        maxIndex = index;
+                    }
+                    if (minValue > values[index])
+                    {
+                        minValue = values[index];
+                        minIndex = index;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// This is the number of slices scanned, the same as the length of the internal values
+        /// array.
+        /// </summary>
+        public int Count()
+        {
+            return count;
+        }
+
+        public int MaxValue()
+        {
+            return maxValue;
+        }
+
+        public int MaxIndex()
+        {
+            return maxIndex;
+        }
+
+        public int MinIndex()
+        {
+            return minIndex;
+        }
+
+        public int MinValue()
+        {
+            return minValue;
+        }
+
+        private int count;
+
+        private int[] values;
+
+        private int maxValue = Literals.abl(20708);
+
+        private int minValue = Literals.abl(20712);
+
+        private int maxIndex = Literals.abl(20716);
+
+        private int minIndex = Literals.abl(20720);
+    }
+}

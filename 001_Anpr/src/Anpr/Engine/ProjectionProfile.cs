@@ -1,0 +1,42 @@
+using Emgu.CV;
+
+namespace Anpr.Engine
+{
+    internal sealed partial class ProjectionProfile
+    {
+        int count;
+
+        int[] buckets;
+
+        int total;
+
+        /// <summary>
+        /// Projection features of a byte block. Utility.GetSatBins() picks ProcessPrimary or
+        /// ProcessSecondary.
+        /// </summary>
+        public ProjectionProfile(Matrix<byte> input)
+        {
+            if (Utility.GetSatBins())
+                ProcessPrimary(input);
+            else
+                ProcessSecondary(input);
+        }
+
+        public ProjectionProfile(Mat input)
+        {
+            // Copies the whole Mat into a byte matrix of the same size before processing.
+            Matrix<byte> block_array = new Matrix<byte>(input.Rows, input.Cols, Literals.GetInt32(9056));
+            input.CopyTo(block_array, null);
+            if (Utility.GetSatBins())
+                ProcessPrimary(block_array);
+            else
+                ProcessSecondary(block_array);
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        public int GetCount()
+        {
+            return count;
+        }
+    }
+}
