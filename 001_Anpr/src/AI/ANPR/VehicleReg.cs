@@ -1,8 +1,6 @@
 namespace AI.ANPR
 {
     using Anpr.Engine;
-    using AI.CV;
-    using AI.CV.ML;
     using HidLibrary;
     using System.Management;
     using System.Windows.Forms;

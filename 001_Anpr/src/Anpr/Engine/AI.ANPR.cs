@@ -647,7 +647,7 @@ namespace AI.ANPR
     /// <summary>
     /// Represents methods and properties that allow you to detect all plates from a picture.
     /// </summary>
-    public class DetectPlates
+    public partial class DetectPlates
     {
         private Mat image;
 
@@ -1138,6 +1138,39 @@ namespace Anpr.Engine
         public void ApplyHashMode(RsaCipher.CryptoHashMode mode)
         {
             cipher.SetHashMode(mode);
+        }
+
+        /// <summary>
+        /// RSA decryption block by block: each block of the key's size is raised to the public
+        /// exponent (or the private one) modulo the modulus. With removePadding, the PKCS#1 padding
+        /// (00, 01 or 02, filler, 00) is taken off each block.
+        /// </summary>
+        public byte[] arj(byte[] data, bool usePrivateKey, bool removePadding)
+        {
+            int size = cipher.GetKeySizeBytes();
+            BigInteger exponent = usePrivateKey ? cipher.GetPrivateExponent() : cipher.GetPublicExponent();
+            List<byte> result = new List<byte>();
+            for (int start = 0; start < data.Length; start += size)
+            {
+                byte[] block = new byte[Math.Min(size, data.Length - start)];
+                Array.Copy(data, start, block, 0, block.Length);
+                BigInteger value = BigInteger.ModPow(BigNumbers.FromBytes(block, true), exponent, cipher.GetModulus());
+                byte[] plain = BigNumbers.ToBytes(value, size);
+                int first = 0;
+                if (removePadding)
+                {
+                    first = Array.IndexOf(plain, (byte)0, 2) + 1;
+                    if (plain[0] != 0 || plain[1] > 2 || first == 0)
+                    {
+                        throw new CryptographicException("Bad padding.");
+                    }
+                }
+                for (int i = first; i < size; i += 1)
+                {
+                    result.Add(plain[i]);
+                }
+            }
+            return result.ToArray();
         }
     }
 

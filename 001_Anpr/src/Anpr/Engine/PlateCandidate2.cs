@@ -79,6 +79,11 @@ namespace Anpr.Engine
         {
             return bounds;
         }
+        [System.Runtime.CompilerServices.SpecialName]
+        public PlateScanner GetScanner()
+        {
+            return scanner;
+        }
         /// <summary>
         /// Score for pairing two points. It starts from the smaller ach of the pair and loses
         /// penalties, so a weak endpoint caps the whole pair.

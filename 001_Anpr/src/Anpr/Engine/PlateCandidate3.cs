@@ -35,7 +35,7 @@ namespace Anpr.Engine
             // reach Contour.
             Contour = new VectorOfPoint(contour.ToArray());
             Bounds = CvInvoke.BoundingRectangle(contour);
-            if (Bounds.Width < Utility.GetSatBins())
+            if (Bounds.Width < Utility.GetHueBins())
             {
                 return;
             }

@@ -233,6 +233,11 @@ namespace Anpr.Engine
         {
             return count;
         }
+
+        public static int Round(double value)
+        {
+            return (int)Math.Round(value);
+        }
     }
 
 }
