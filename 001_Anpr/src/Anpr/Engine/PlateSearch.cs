@@ -50,8 +50,9 @@ namespace AI.ANPR
                 // Dark characters on a light plate first, then light characters on a dark plate.
                 foreach (bool dark in new bool[] { false, true })
                 {
+                    // The characters come out white: darker (or lighter) than their surroundings by 10.
                     Mat binary = new Mat();
-                    CvInvoke.AdaptiveThreshold(gray, binary, 255, AdaptiveThresholdType.MeanC, dark ? ThresholdType.Binary : ThresholdType.BinaryInv, 25, 10);
+                    CvInvoke.AdaptiveThreshold(gray, binary, 255, AdaptiveThresholdType.MeanC, dark ? ThresholdType.Binary : ThresholdType.BinaryInv, 25, dark ? -10 : 10);
                     foreach (global::PlateResult plate in FindPlates(FindCharacters(binary), detector))
                     {
                         PlateInfo info = ReadPlate(detector, gray, plate, dark);
@@ -85,10 +86,29 @@ namespace AI.ANPR
                 for (int i = 0; i < contours.Size; i += 1)
                 {
                     PlateCandidate3 candidate = new PlateCandidate3(contours[i]);
-                    if (candidate.IsValid)
+                    if (candidate.IsValid && StandsClear(binary, candidate.Bounds))
                         found.Add(candidate);
                 }
                 return found.FindAll(c => !found.Exists(o => o != c && o.Bounds.Contains(c.Bounds)));
+            }
+
+            /// <summary>
+            /// A character stands on a clean plate: the bands just above and below it are nearly
+            /// empty, where a blob of a busy background has other blobs.
+            /// </summary>
+            private static bool StandsClear(Mat binary, Rectangle box)
+            {
+                int band = Math.Max(box.Height / 4, 1);
+                Rectangle image = new Rectangle(Point.Empty, binary.Size);
+                Rectangle above = Rectangle.Intersect(image, new Rectangle(box.X, box.Y - band, box.Width, band));
+                Rectangle below = Rectangle.Intersect(image, new Rectangle(box.X, box.Bottom, box.Width, band));
+                int set = 0;
+                foreach (Rectangle part in new Rectangle[] { above, below })
+                {
+                    if (!part.IsEmpty)
+                        set += CvInvoke.CountNonZero(new Mat(binary, part));
+                }
+                return set * 10 < 2 * band * box.Width;
             }
 
             /// <summary>
@@ -143,15 +163,17 @@ namespace AI.ANPR
                 return plates;
             }
 
+            /// <summary>
+            /// Characters of one row share their top and bottom; a second row of characters of the
+            /// same height starts less than a character's height below the first.
+            /// </summary>
             private static bool AreNeighbours(Rectangle a, Rectangle b)
             {
                 int height = Math.Max(a.Height, b.Height);
-                if (Math.Min(a.Height, b.Height) * 3 < height * 2)
-                    return false;
                 int gapX = Math.Max(a.Left, b.Left) - Math.Min(a.Right, b.Right);
                 int gapY = Math.Max(a.Top, b.Top) - Math.Min(a.Bottom, b.Bottom);
-                bool sameRow = Math.Abs((a.Top + a.Bottom) - (b.Top + b.Bottom)) < height && gapX < height;
-                bool nextRow = gapY >= 0 && gapY < height / 2 && gapX < height / 2;
+                bool sameRow = Math.Abs(a.Top - b.Top) * 5 < height && Math.Abs(a.Bottom - b.Bottom) * 5 < height && gapX < height;
+                bool nextRow = Math.Abs(a.Height - b.Height) * 5 < height && gapY >= 0 && gapY < height && gapX < height / 2;
                 return sameRow || nextRow;
             }
 
