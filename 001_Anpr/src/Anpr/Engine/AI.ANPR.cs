@@ -1160,7 +1160,7 @@ namespace Anpr.Engine
                 if (removePadding)
                 {
                     first = Array.IndexOf(plain, (byte)0, 2) + 1;
-                    if (plain[0] != 0 || plain[1] > 2 || first == 0)
+                    if (plain[0] != 0 || (plain[1] != 1 && plain[1] != 2) || first == 0)
                     {
                         throw new CryptographicException("Bad padding.");
                     }

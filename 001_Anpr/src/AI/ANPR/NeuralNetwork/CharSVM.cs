@@ -234,7 +234,7 @@ namespace AI.ANPR.NeuralNetwork
             {
                 for (int k = 0; k < y; k += 1)
                 {
-                    output[0, j * y + k] = Aug(input, j, k);
+                    output[0, j * y + k] = Aug(input, k, j);
                 }
             }
 
