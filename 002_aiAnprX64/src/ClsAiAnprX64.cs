@@ -229,7 +229,8 @@ namespace aiAnprX64
         }
 
         /// <summary>
-        /// Sizes both the camera and the capture slots; slots past the new count are stopped.
+        /// Sizes both the camera and the capture slots (one of each until this is called; indexes
+        /// start at 0); slots past the new count are stopped.
         /// </summary>
         public void setNumberOfCammeras(int numberOfcameras)
         {
@@ -351,14 +352,54 @@ namespace aiAnprX64
         }
 
         /// <summary>
+        /// Whether GDI+ can use JPEG in this process. Under Mono, libgdiplus and OpenCV's native
+        /// library each bring a libjpeg with the same function names, and the one loaded first
+        /// serves both: GDI+ JPEG then fails past OpenCV, and OpenCV's JPEG crashes past GDI+.
+        /// A 1x1 probe tells which; JPEG goes through the one that works.
+        /// </summary>
+        private static readonly Lazy<bool> gdiJpeg = new Lazy<bool>(() =>
+        {
+            try
+            {
+                using (Bitmap probe = new Bitmap(1, 1))
+                {
+                    probe.Save(new MemoryStream(), ImageFormat.Jpeg);
+                    return true;
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        });
+
+        /// <summary>
         /// Decodes base64 into a 24bpp Bitmap, the format LoadImg takes; null for bad input.
         /// </summary>
         private static Bitmap FromBase64(string imageBase64)
         {
             try
             {
-                using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(imageBase64)))
-                using (Image image = Image.FromStream(stream))
+                byte[] bytes = Convert.FromBase64String(imageBase64);
+                if (bytes.Length > 2 && bytes[0] == 0xFF && bytes[1] == 0xD8 && !gdiJpeg.Value)
+                {
+                    string path = TempJpg();
+                    try
+                    {
+                        File.WriteAllBytes(path, bytes);
+                        using (Mat mat = CvInvoke.Imread(path, LoadImageType.Color))
+                        using (Bitmap bitmap = mat.Bitmap)
+                        {
+                            return To24bpp(bitmap);
+                        }
+                    }
+                    finally
+                    {
+                        File.Delete(path);
+                    }
+                }
+
+                using (Image image = Image.FromStream(new MemoryStream(bytes)))
                 {
                     return To24bpp(image);
                 }
@@ -370,22 +411,49 @@ namespace aiAnprX64
         }
 
         /// <summary>
-        /// Encodes the image (disposed here) in the format given; "" when there is none.
+        /// The image (disposed here) encoded in the format given, as base64; "" when there is none.
         /// </summary>
         private static string ToBase64(Image image, ImageFormat format)
         {
-            if (image == null)
-            {
-                return "";
-            }
+            return image == null ? "" : Convert.ToBase64String(Encode(image, format));
+        }
 
+        private static byte[] Encode(Image image, ImageFormat format)
+        {
+            using (image)
             using (Bitmap copy = To24bpp(image))
-            using (MemoryStream stream = new MemoryStream())
             {
-                image.Dispose();
-                copy.Save(stream, format);
-                return Convert.ToBase64String(stream.ToArray());
+                if (format.Equals(ImageFormat.Jpeg) && !gdiJpeg.Value)
+                {
+                    string path = TempJpg();
+                    BitmapData data = copy.LockBits(new Rectangle(Point.Empty, copy.Size), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+                    try
+                    {
+                        using (Mat mat = new Mat(copy.Size, DepthType.Cv8U, 3, data.Scan0, data.Stride))
+                        {
+                            CvInvoke.Imwrite(path, mat);
+                        }
+
+                        return File.ReadAllBytes(path);
+                    }
+                    finally
+                    {
+                        copy.UnlockBits(data);
+                        File.Delete(path);
+                    }
+                }
+
+                using (MemoryStream stream = new MemoryStream())
+                {
+                    copy.Save(stream, format);
+                    return stream.ToArray();
+                }
             }
+        }
+
+        private static string TempJpg()
+        {
+            return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".jpg");
         }
 
         private static Bitmap To24bpp(Image image)
@@ -401,17 +469,19 @@ namespace aiAnprX64
 
         private static bool Save(string imageBase64, string fullFileName, ImageFormat format)
         {
-            using (Bitmap image = FromBase64(imageBase64))
+            Bitmap image = FromBase64(imageBase64);
+            try
             {
-                try
+                if (image != null)
                 {
-                    image?.Save(fullFileName, format);
-                    return image != null;
+                    File.WriteAllBytes(fullFileName, Encode(image, format));
                 }
-                catch (Exception)
-                {
-                    return false;
-                }
+
+                return image != null;
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
 

@@ -6,6 +6,8 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using aiAnprX64;
+using Emgu.CV;
+using Emgu.CV.CvEnum;
 using PlateReader;
 using Xunit;
 
@@ -16,9 +18,15 @@ namespace AI.ANPR.Tests
     /// </summary>
     public class ClsAiAnprX64Tests
     {
+        /// <summary>
+        /// Decodes a base64 image through saveBitmap: GDI+ JPEG may be unusable in this process
+        /// (see ClsAiAnprX64's gdiJpeg), BMP always works.
+        /// </summary>
         private static Bitmap Decode(string base64)
         {
-            return new Bitmap(new MemoryStream(Convert.FromBase64String(base64)));
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".bmp");
+            Assert.True(new ClsAiAnprX64().saveBitmap(base64, path));
+            return new Bitmap(new MemoryStream(File.ReadAllBytes(path)));
         }
 
         private static string Base64(Bitmap picture)
@@ -105,6 +113,12 @@ namespace AI.ANPR.Tests
         [Fact]
         public void DisplayImageDrawsOnFormControl()
         {
+            // OpenCV's windows (Test.Test1) run GTK 3, Mono's WinForms loads GTK 2, and GTK 3
+            // aborts the process when it starts after GTK 2 is loaded. So GTK 3 starts first (one
+            // OpenCV window), and WinForms takes its KDE way, which does not start GTK 2.
+            CvInvoke.Imshow("gtk3", new Mat(1, 1, DepthType.Cv8U, 1));
+            CvInvoke.DestroyAllWindows();
+            Environment.SetEnvironmentVariable("DESKTOP_SESSION", "kde");
             using (Form form = new Form { ClientSize = new Size(200, 100) })
             using (Bitmap red = new Bitmap(50, 50))
             {
