@@ -31,11 +31,11 @@ namespace Emgu.CV
         }
 
         /// <summary>
-        /// Copies the pixels at data (rows of step bytes). Emgu shares them instead, but the callers
-        /// unlock their bitmap right after, and libgdiplus may free that buffer.
+        /// Shares the pixels at data (rows of step bytes), as Emgu does: they must stay valid while
+        /// the Mat is used.
         /// </summary>
         public Mat(int rows, int cols, DepthType type, int channels, IntPtr data, int step)
-            : this(CopyPixels(rows, cols, CvArray.MakeType(type, channels), data, step))
+            : this(Cv.Mat.FromPixelData(rows, cols, CvArray.MakeType(type, channels), data, step))
         {
         }
 
@@ -154,14 +154,6 @@ namespace Emgu.CV
         public void Dispose()
         {
             mat.Dispose();
-        }
-
-        private static Cv.Mat CopyPixels(int rows, int cols, Cv.MatType type, IntPtr data, int step)
-        {
-            using (Cv.Mat external = Cv.Mat.FromPixelData(rows, cols, type, data, step))
-            {
-                return external.Clone();
-            }
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
+using Anpr.Engine;
 using AI.ANPR.NeuralNetwork;
 using Emgu.CV;
 using Emgu.CV.CvEnum;
@@ -24,6 +26,16 @@ namespace AI.ANPR.Tests
             {
                 Assert.Equal(c, reader.charRecognize(DrawnCharacters.Draw(c, 40, Point.Empty)));
             }
+        
+            // The same character as an 8-bit grey bitmap, as a one-channel Mat gives it.
+            Bitmap drawn = DrawnCharacters.Draw('8', 40, Point.Empty);
+            Matrix<byte> grey = new Matrix<byte>(drawn.Height, drawn.Width);
+            for (int y = 0; y < drawn.Height; y += 1)
+            {
+                for (int x = 0; x < drawn.Width; x += 1)
+                    grey[y, x] = drawn.GetPixel(x, y).G;
+            }
+            Assert.Equal('8', reader.charRecognize(grey.Mat.Bitmap));
         }
 
         [Fact]
@@ -35,6 +47,30 @@ namespace AI.ANPR.Tests
         private static void ReadWithoutModel()
         {
             AppDomain.CurrentDomain.SetData("result", new SVMTrainning().charRecognize(new Bitmap(16, 32)));
+        }
+
+        [Fact]
+        public void DisposedOrMissingModelReadsSpaces()
+        {
+            // Run in this domain: OpenCV used in an unloaded domain crashes later errors.
+            DrawnCharacters.Train();
+            SVMTrainning reader = new SVMTrainning();
+            Bitmap eight = DrawnCharacters.Draw('8', 40, Point.Empty);
+            string model = StringTable.abn(8177);
+            try
+            {
+                new SVMTrainning().Dispose();
+                Assert.Equal(' ', reader.charRecognize(eight));
+                File.Move(model, model + ".aside");
+                reader.LoadSVMModel();
+                Assert.Equal(' ', reader.charRecognize(eight));
+            }
+            finally
+            {
+                if (File.Exists(model + ".aside"))
+                    File.Move(model + ".aside", model);
+                reader.LoadSVMModel();
+            }
         }
 
         [Fact]

@@ -18,6 +18,11 @@ namespace AI.ANPR.Tests
             DrawnCharacters.Train();
             DetectPlates detector = new DetectPlates(type);
             detector.LoadImg(picture);
+            // The loaded image must not rest on the bitmap copy LoadImg made and let go: once that
+            // copy is collected, the next picture may take its memory.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            PlateDrawing.Scene(out _).Dispose();
             detector.ProcessImage(top, bottom, left, right);
             return detector;
         }

@@ -78,6 +78,26 @@ namespace AI.ANPR.Tests
         }
 
         [Fact]
+        public void ChannelStatsNameTheColumnOfEachExtreme()
+        {
+            ChannelStats stats = new ChannelStats(Stripes(), true);
+            Assert.Equal(3, stats.MaxValue());
+            Assert.Equal(0, stats.MaxIndex());
+            Assert.Equal(0, stats.MinValue());
+            Assert.Equal(1, stats.MinIndex());
+        }
+
+        [Fact]
+        public void PointsSortEitherWayByX()
+        {
+            System.Collections.Generic.List<p> points = new System.Collections.Generic.List<p> { new p(new Point(1, 0), 0), new p(new Point(3, 0), 0), new p(new Point(2, 0), 0) };
+            points.Sort(PointOrdering.PointComparer.Default.CompareAscending);
+            Assert.Equal(new[] { 1, 2, 3 }, points.ConvertAll(point => point.abp.X));
+            points.Sort(PointOrdering.PointComparer.Default.CompareDescending);
+            Assert.Equal(new[] { 3, 2, 1 }, points.ConvertAll(point => point.abp.X));
+        }
+
+        [Fact]
         public void PlatesWithGoodSyntaxSortFirst()
         {
             PlateInfo good = new PlateInfo { syntaxOk = true, syntaxErrCount = 0 };

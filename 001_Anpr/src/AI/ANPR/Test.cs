@@ -59,8 +59,10 @@ namespace AI.ANPR
             else if ((int)bmp.PixelFormat == Literals.GetInt32(10608))
                 BaseGryImg = new Mat(bmp.Height, bmp.Width, (DepthType)Literals.GetInt32(10612), Literals.GetInt32(10616), imageDataPtr, stride);
             else
+            {
+                bmp.UnlockBits(bmpData);
                 throw new InvalidCastException("Pixelformat not supported!");
-            bmp.UnlockBits(bmpData);
+            }
 
 
             Mat grayImg = new Mat();
@@ -74,6 +76,8 @@ namespace AI.ANPR
             {
                 grayImg = BaseGryImg.Clone();
             }
+            // BaseGryImg shares the locked pixels, so the bitmap is unlocked only once they are read.
+            bmp.UnlockBits(bmpData);
             // Both the edge image and its morphology result are saved for inspection.
             Mat img_cannyup = CrystalLaterPreProcessWithRGB.KCanny255To0Rev3(grayImg);
             Mat morImgmup = new Mat();

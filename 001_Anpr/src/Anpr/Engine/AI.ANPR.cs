@@ -858,6 +858,8 @@ namespace AI.ANPR
                             bool flag5 = (int)BitmapFormat.Get(bitmap) != Literals.GetInt(13140);
                             if (flag5)
                             {
+                                BitmapUnlock.Run(bitmap, bitmapdata);
+                                bitmap.Dispose();
                                 throw ExceptionFactory.Create(StringTable.Get(1268));
                             }
 
@@ -868,16 +870,24 @@ namespace AI.ANPR
             }
 
             // The conversion only runs when there are more channels than the literal allows.
-            // Source and destination are the same Mat, so it works in place.
+            // Source and destination are the same Mat, so it writes new pixels of its own; any
+            // other image is cloned, so none keeps the bitmap copy's pixels.
             bool flag6 = MatChannels.Get(this.image) > Literals.GetInt(13152);
             if (flag6)
             {
                 ColorConvert.Run(this.image, this.image, (ColorConversion)Literals.GetInt(13156), Literals.GetInt(13160));
             }
+            else
+            {
+                Mat shared = this.image;
+                this.image = shared.Clone();
+                shared.Dispose();
+            }
 
             // The unlock comes after the Mat is created and converted, because both steps read
             // through the locked scan pointer.
             BitmapUnlock.Run(bitmap, bitmapdata);
+            bitmap.Dispose();
             // The cached width and height are what ProcessImage uses to compute its crop
             // rectangle, so they must match the Mat just loaded.
             this.imageWidth = MatWidth.Get(this.image);

@@ -28,9 +28,15 @@ namespace Anpr.Engine
                     // The comparisons are strict, so when values tie, the earliest index keeps the
                     // record.
                     if (maxValue < values[index])
+                    {
                         maxValue = values[index];
+                        maxIndex = index;
+                    }
                     if (minValue > values[index])
+                    {
                         minValue = values[index];
+                        minIndex = index;
+                    }
                 }
             }
             else
@@ -107,6 +113,7 @@ namespace Anpr.Engine
                     }
                 }
             }
+            matrix.Dispose();
         }
 
         /// <summary>

@@ -49,6 +49,7 @@ namespace Anpr.Engine
                 ProcessPrimary(row_array);
             else
                 ProcessSecondary(row_array);
+            row_array.Dispose();
         }
 
         [System.Runtime.CompilerServices.SpecialName]

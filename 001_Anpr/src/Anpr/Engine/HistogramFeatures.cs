@@ -49,6 +49,7 @@ namespace Anpr.Engine
                 ProcessPrimary(matrix);
             else
                 ProcessSecondary(matrix);
+            matrix.Dispose();
         }
 
         [System.Runtime.CompilerServices.SpecialName]

@@ -100,8 +100,8 @@ namespace Anpr.Engine
 
             internal int CompareDescending(p left, p right)
             {
-                int leftKey = ei.bhj(ref left.abp);
-                return IntComparer.bdb(ref leftKey, ei.bhj(ref right.abp));
+                int rightKey = ei.bhj(ref right.abp);
+                return IntComparer.bdb(ref rightKey, ei.bhj(ref left.abp));
             }
         }
     }

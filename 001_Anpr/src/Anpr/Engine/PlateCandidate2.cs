@@ -59,6 +59,7 @@ namespace Anpr.Engine
                 // it.
                 Mat roi = new Emgu.CV.Mat(source, new Rectangle(location, ql.cgk(ref area)));
                 gc.bld(roi, scanner.SourceImage, null);
+                roi.Dispose();
                 // Only detected candidates get the extra overlay pass on SourceImage. Other
                 // candidates keep SourceImage as it was set just above.
                 if (detected)
@@ -66,6 +67,7 @@ namespace Anpr.Engine
                     Mat overlay = new Emgu.CV.Mat(hg.bnq(scanner.SourceImage), (Emgu.CV.CvEnum.DepthType)Literals.abl(19520), Literals.abl(19524));
                     sa.cjs(overlay, new MCvScalar(Literals.cue(19528)), null);
                     qw.chi(overlay, scanner.SourceImage, scanner.SourceImage, null, (Emgu.CV.CvEnum.DepthType)Literals.abl(19536));
+                    overlay.Dispose();
                 }
                 IsDetected = detected;
                 bounds = gh.blr(plate);

@@ -109,6 +109,9 @@ namespace Anpr.Engine
             Mat fillContour = new Mat(maskedImage, Bounds);
 
             int fillPixels = CvInvoke.CountNonZero(fillContour);
+            fillContour.Dispose();
+            maskedImage.Dispose();
+            contourMask.Dispose();
             // For example, 3000 set pixels in a 4800 box give a FillRatio of 0.625.
             FillRatio = (double)fillPixels / (double)Area;
             if (FillRatio < Literals.GetDouble(6716))

@@ -31,6 +31,7 @@ namespace Anpr.Engine
                 ProcessPrimary(block_array);
             else
                 ProcessSecondary(block_array);
+            block_array.Dispose();
         }
 
         [System.Runtime.CompilerServices.SpecialName]

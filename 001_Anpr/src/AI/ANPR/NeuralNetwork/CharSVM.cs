@@ -136,6 +136,8 @@ namespace AI.ANPR.NeuralNetwork
 
             Mat charMat = new Mat(shapedBytes.Mat, charRect);
             Bitmap bitmap = charMat.Bitmap;
+            charMat.Dispose();
+            shapedBytes.Dispose();
             return bitmap;
         }
 
@@ -220,6 +222,8 @@ namespace AI.ANPR.NeuralNetwork
                 newfeature[0, siz] = average;
                 siz += 1;
             }
+            iArr.Dispose();
+            newImg.Dispose();
             return newfeature;
         }
 

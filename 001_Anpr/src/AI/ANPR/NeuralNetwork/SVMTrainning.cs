@@ -48,7 +48,7 @@ namespace AI.ANPR.NeuralNetwork
                     // folder can contribute fewer rows than it has files.
                     try
                     {
-                        Mat imgInput = new Mat();
+                        Mat imgInput;
                         Mat imgGray = new Mat();
                         Mat imgThreshold = new Mat();
                         imgInput = CvInvoke.Imread(currFile, (LoadImageType)Literals.abl(19940));
@@ -67,6 +67,9 @@ namespace AI.ANPR.NeuralNetwork
                         // The path is kept so a duplicate can later be moved out of its folder.
                         newChar.strFilename = currFile;
                         listSVNChar.Add(newChar);
+                        imgInput.Dispose();
+                        imgGray.Dispose();
+                        imgThreshold.Dispose();
                     }
                     catch (Exception)
                     {
@@ -107,15 +110,23 @@ namespace AI.ANPR.NeuralNetwork
             svmParams.TermCriteria = new MCvTermCriteria( iteration, eps);
 
             Emgu.CV.ML.TrainData data = new Emgu.CV.ML.TrainData(trainData, DataLayoutType.RowSample, trainClasses, null, null, null, null);
-            // TrainAuto picks C and gamma by cross-validation over its grids, so the values set
-            // above may not be the ones saved.
-            bool bSuccess = svmParams.TrainAuto(data);
+            try
+            {
+                // TrainAuto picks C and gamma by cross-validation over its grids, so the values set
+                // above may not be the ones saved.
+                bool bSuccess = svmParams.TrainAuto(data);
 
-            // Training does not update svmClassifier. LoadSVMModel must run afterwards for
-            // charRecognize to use the new model.
-            svmParams.Save(StringTable.abn(8177));
-
-            svmParams.Dispose();
+                // Training does not update svmClassifier. LoadSVMModel must run afterwards for
+                // charRecognize to use the new model. A failed training leaves the saved model as
+                // it was.
+                if (bSuccess)
+                    svmParams.Save(StringTable.abn(8177));
+            }
+            finally
+            {
+                data.Dispose();
+                svmParams.Dispose();
+            }
         }
         /// <summary>
         /// Load the trainned File
@@ -126,16 +137,17 @@ namespace AI.ANPR.NeuralNetwork
             {
 
             svmClassifier = new Emgu.CV.ML.SVM();
-            FileStorage fs = new FileStorage(StringTable.abn(8177), (FileStorage.Mode)Literals.abl(20052), null);
-            // If Read fails after the constructor, svmClassifier stays non-null but untrained, and
-            // the null check in charRecognize no longer catches it.
+            using (FileStorage fs = new FileStorage(StringTable.abn(8177), (FileStorage.Mode)Literals.abl(20052), null))
+            {
             svmClassifier.Read(fs.GetRoot());
             Mat supportVectors = svmClassifier.GetSupportVectors();
-            fs.Dispose();
+            supportVectors.Dispose();
+            }
             }
             catch
             {
-
+                // A model that fails to load is dropped, so charRecognize reads spaces.
+                svmClassifier = null;
             }
         }
 
@@ -166,14 +178,16 @@ namespace AI.ANPR.NeuralNetwork
             else if (bmp.PixelFormat == System.Drawing.Imaging.PixelFormat.Format48bppRgb)
                 imgInput = new Mat(bmp.Size, DepthType.Cv16U, 3, ptr, step);
             else
+            {
+                bmp.UnlockBits(bmpData);
                 throw (new NotSupportedException("Unsupported image format."));
-            bmp.UnlockBits(bmpData);
+            }
 
             Emgu.CV.Mat imgGray = new Mat();
             Emgu.CV.Mat imgThreshold = new Mat();
             int numPixelW = ANPRConst.numPixelW;
             int numPixelH = ANPRConst.numPixelH;
-            if (imgInput.Depth == DepthType.Cv8U)
+            if (imgInput.Depth == DepthType.Cv8U && imgInput.NumberOfChannels > 1)
             {
                 CvInvoke.CvtColor(imgInput, imgGray, ColorConversion.Rgb2Gray, 1);
                 // With Otsu the 128 is ignored and the threshold is chosen from the image
@@ -184,6 +198,8 @@ namespace AI.ANPR.NeuralNetwork
             {
                 double ret = CvInvoke.Threshold(imgInput, imgThreshold, 128, 255, ThresholdType.Binary | ThresholdType.Otsu);
             }
+            // imgInput shares the locked pixels, so the bitmap is unlocked only once they are read.
+            bmp.UnlockBits(bmpData);
             int iA;
 
             // Features come from the same call as in training, so the row width matches the model.
@@ -253,10 +269,12 @@ namespace AI.ANPR.NeuralNetwork
                 }
             }
 
-            // svmClassifier is static, so this disposes the model shared by every instance.
+            // svmClassifier is static, so this disposes the model shared by every instance, and
+            // each one reads spaces until LoadSVMModel runs again.
             if (svmClassifier != null)
             {
                 svmClassifier.Dispose();
+                svmClassifier = null;
             }
         }
         #endregion
