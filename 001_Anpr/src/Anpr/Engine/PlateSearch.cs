@@ -216,9 +216,7 @@ namespace AI.ANPR
                         box.Offset(-plate.Area.X, -plate.Area.Y);
                         box.Inflate(2, 2);
                         box.Intersect(new Rectangle(Point.Empty, scanner.SourceImage.Size));
-                        Mat color = new Mat();
-                        CvInvoke.CvtColor(new Mat(scanner.SourceImage, box), color, ColorConversion.Gray2Bgr);
-                        text += reader.charRecognize(color.Bitmap);
+                        text += reader.charRecognize(new Mat(scanner.SourceImage, box).Bitmap);
                     }
                 }
 
