@@ -687,18 +687,18 @@ namespace AI.ANPR
             bool flag = EngineSettings.GetFrameIndex() == Literals.GetInt(13416);
             if (flag)
             {
-                VehicleConfig.Apply(this, (EnumVehicleType)Literals.GetInt(13420));
+                this.VehicleType = (EnumVehicleType)Literals.GetInt(13420);
             }
             else
             {
                 bool flag2 = EngineSettings.GetFrameIndex() == Literals.GetInt(13424);
                 if (flag2)
                 {
-                    VehicleConfig.Apply(this, (EnumVehicleType)Literals.GetInt(13428));
+                    this.VehicleType = (EnumVehicleType)Literals.GetInt(13428);
                 }
                 else
                 {
-                    VehicleConfig.Apply(this, (EnumVehicleType)Literals.GetInt(13432));
+                    this.VehicleType = (EnumVehicleType)Literals.GetInt(13432);
                 }
             }
 
@@ -724,7 +724,7 @@ namespace AI.ANPR
         {
             // Unlike the parameterless constructor, this one ignores the frame index and applies
             // the caller's type directly.
-            VehicleConfig.Apply(this, vehicleType);
+            this.VehicleType = vehicleType;
             this.Initial();
         }
 
@@ -817,53 +817,52 @@ namespace AI.ANPR
         /// <param name="bmp">Original image.</param>
         public void LoadImg(Bitmap bmp)
         {
-            Bitmap bitmap = Sentinel46.ToBitmap(bmp);
-            Rectangle rectangle = default;
-            RectangleSetup.Init(ref rectangle, Literals.GetInt(13080), Literals.GetInt(13084), BitmapWidth.Get(bitmap), BitmapHeight.Get(bitmap));
-            BitmapData bitmapdata = Sentinel21.LockBits(bitmap, rectangle, (ImageLockMode)Literals.GetInt(13088), BitmapFormat.Get(bitmap));
-            IntPtr scan = Sentinel41.GetScan0(bitmapdata);
-            int stride = Sentinel34.GetStride(bitmapdata);
+            Bitmap bitmap = (Bitmap)bmp.Clone();
+            Rectangle rectangle = new Rectangle(Literals.GetInt(13080), Literals.GetInt(13084), bitmap.Width, bitmap.Height);
+            BitmapData bitmapdata = bitmap.LockBits(rectangle, (ImageLockMode)Literals.GetInt(13088), bitmap.PixelFormat);
+            IntPtr scan = bitmapdata.Scan0;
+            int stride = bitmapdata.Stride;
             // Each supported pixel format maps to its own depth and channel count for the Mat. Any
             // format that is not listed reaches the throw below.
-            bool flag = (int)BitmapFormat.Get(bitmap) == Literals.GetInt(13092);
+            bool flag = (int)bitmap.PixelFormat == Literals.GetInt(13092);
             if (flag)
             {
                 // The Mat is built from the locked bitmap's scan pointer and stride, so every use
                 // of those pixels must happen before the unlock further down.
-                this.image = Sentinel72.CreateMat(BitmapHeight.Get(bitmap), BitmapWidth.Get(bitmap), (DepthType)Literals.GetInt(13096), Literals.GetInt(13100), scan, stride);
+                this.image = new Mat(bitmap.Height, bitmap.Width, (DepthType)Literals.GetInt(13096), Literals.GetInt(13100), scan, stride);
             }
             else
             {
-                bool flag2 = (int)BitmapFormat.Get(bitmap) == Literals.GetInt(13104);
+                bool flag2 = (int)bitmap.PixelFormat == Literals.GetInt(13104);
                 if (flag2)
                 {
-                    this.image = Sentinel72.CreateMat(BitmapHeight.Get(bitmap), BitmapWidth.Get(bitmap), (DepthType)Literals.GetInt(13108), Literals.GetInt(13112), scan, stride);
+                    this.image = new Mat(bitmap.Height, bitmap.Width, (DepthType)Literals.GetInt(13108), Literals.GetInt(13112), scan, stride);
                 }
                 else
                 {
-                    bool flag3 = (int)BitmapFormat.Get(bitmap) == Literals.GetInt(13116);
+                    bool flag3 = (int)bitmap.PixelFormat == Literals.GetInt(13116);
                     if (flag3)
                     {
-                        this.image = Sentinel72.CreateMat(BitmapHeight.Get(bitmap), BitmapWidth.Get(bitmap), (DepthType)Literals.GetInt(13120), Literals.GetInt(13124), scan, stride);
+                        this.image = new Mat(bitmap.Height, bitmap.Width, (DepthType)Literals.GetInt(13120), Literals.GetInt(13124), scan, stride);
                     }
                     else
                     {
-                        bool flag4 = (int)BitmapFormat.Get(bitmap) == Literals.GetInt(13128);
+                        bool flag4 = (int)bitmap.PixelFormat == Literals.GetInt(13128);
                         if (flag4)
                         {
-                            this.image = Sentinel72.CreateMat(BitmapHeight.Get(bitmap), BitmapWidth.Get(bitmap), (DepthType)Literals.GetInt(13132), Literals.GetInt(13136), scan, stride);
+                            this.image = new Mat(bitmap.Height, bitmap.Width, (DepthType)Literals.GetInt(13132), Literals.GetInt(13136), scan, stride);
                         }
                         else
                         {
-                            bool flag5 = (int)BitmapFormat.Get(bitmap) != Literals.GetInt(13140);
+                            bool flag5 = (int)bitmap.PixelFormat != Literals.GetInt(13140);
                             if (flag5)
                             {
-                                BitmapUnlock.Run(bitmap, bitmapdata);
+                                bitmap.UnlockBits(bitmapdata);
                                 bitmap.Dispose();
-                                throw ExceptionFactory.Create(StringTable.Get(1268));
+                                throw new Exception(StringTable.Get(1268));
                             }
 
-                            this.image = Sentinel72.CreateMat(BitmapHeight.Get(bitmap), BitmapWidth.Get(bitmap), (DepthType)Literals.GetInt(13144), Literals.GetInt(13148), scan, stride);
+                            this.image = new Mat(bitmap.Height, bitmap.Width, (DepthType)Literals.GetInt(13144), Literals.GetInt(13148), scan, stride);
                         }
                     }
                 }
@@ -872,10 +871,10 @@ namespace AI.ANPR
             // The conversion only runs when there are more channels than the literal allows.
             // Source and destination are the same Mat, so it writes new pixels of its own; any
             // other image is cloned, so none keeps the bitmap copy's pixels.
-            bool flag6 = MatChannels.Get(this.image) > Literals.GetInt(13152);
+            bool flag6 = this.image.NumberOfChannels > Literals.GetInt(13152);
             if (flag6)
             {
-                ColorConvert.Run(this.image, this.image, (ColorConversion)Literals.GetInt(13156), Literals.GetInt(13160));
+                CvInvoke.CvtColor(this.image, this.image, (ColorConversion)Literals.GetInt(13156), Literals.GetInt(13160));
             }
             else
             {
@@ -886,12 +885,12 @@ namespace AI.ANPR
 
             // The unlock comes after the Mat is created and converted, because both steps read
             // through the locked scan pointer.
-            BitmapUnlock.Run(bitmap, bitmapdata);
+            bitmap.UnlockBits(bitmapdata);
             bitmap.Dispose();
             // The cached width and height are what ProcessImage uses to compute its crop
             // rectangle, so they must match the Mat just loaded.
-            this.imageWidth = MatWidth.Get(this.image);
-            this.imageHeight = MatHeight.Get(this.image);
+            this.imageWidth = this.image.Width;
+            this.imageHeight = this.image.Height;
         }
 
         /// <summary>
@@ -902,21 +901,21 @@ namespace AI.ANPR
         {
             try
             {
-                this.image = ImageFile.Read(fileName, (LoadImageType)Literals.GetInt(13164));
+                this.image = CvInvoke.Imread(fileName, (LoadImageType)Literals.GetInt(13164));
             }
             catch (Exception origEx)
             {
                 // Any read failure is rethrown as a new exception built from the original's error
                 // text.
-                throw ExceptionFactory.Create(ErrorText.Get(origEx));
+                throw new Exception(origEx.Message);
             }
 
             // When the read yields null, width and height keep the values from the previously
             // loaded image.
             if (this.image != null)
             {
-                this.imageWidth = MatWidth.Get(this.image);
-                this.imageHeight = MatHeight.Get(this.image);
+                this.imageWidth = this.image.Width;
+                this.imageHeight = this.image.Height;
             }
         }
 
@@ -929,7 +928,7 @@ namespace AI.ANPR
             try
             {
                 // Any conversion failure is swallowed, so callers must check for null.
-                return Sentinel46.ToBitmap(MatImage.Convert(this.image));
+                return (Bitmap)this.image.Bitmap.Clone();
             }
             catch (Exception)
             {
@@ -947,18 +946,17 @@ namespace AI.ANPR
         /// <param name="rightOffset">The offset value start from right.</param>
         public void ProcessImage(int topOffset, int bottomOffset, int leftOffset, int rightOffset)
         {
-            Rectangle rectangle = default;
             // The rectangle starts at (left, top) and loses both opposite margins. Example: a
             // 640×480 image with top 10, bottom 20, left 5, right 15 gives x 5, y 10, width 620,
             // height 450. The offsets are not checked, so margins adding up to more than the image
             // size give a width or height of zero or less.
-            RectangleSetup.Init(ref rectangle, leftOffset, topOffset, this.imageWidth - leftOffset - rightOffset, this.imageHeight - topOffset - bottomOffset);
-            Mat mat = MatCrop.Crop(this.image, rectangle);
+            Rectangle rectangle = new Rectangle(leftOffset, topOffset, this.imageWidth - leftOffset - rightOffset, this.imageHeight - topOffset - bottomOffset);
+            Mat mat = new Mat(this.image, rectangle);
             // The image is replaced by the cropped one, so a second call crops the already cropped
             // image again.
             this.image = mat;
-            this.imageWidth = MatWidth.Get(this.image);
-            this.imageHeight = MatHeight.Get(this.image);
+            this.imageWidth = this.image.Width;
+            this.imageHeight = this.image.Height;
             // The plate search must run after the width and height are refreshed, because it
             // receives this instance with the cropped image.
             PlateSearch.Run(this);
@@ -970,7 +968,6 @@ namespace AI.ANPR
         /// <returns></returns>
         public Bitmap GetPlateImage()
         {
-            Rectangle rectangle2 = PlateRegion.Get(this);
             // When this literal is nonzero, the method returns null without looking at the plate
             // region.
             bool flag = Literals.GetInt(13300) != 0;
@@ -981,14 +978,12 @@ namespace AI.ANPR
             }
             else
             {
-                Rectangle rectangle3 = PlateRegion.Get(this);
-                bool flag2 = RectWidth.Get(ref rectangle3) != 0;
+                bool flag2 = this.PlateROI.Width != 0;
                 bool flag7;
                 if (flag2)
                 {
-                    rectangle3 = PlateRegion.Get(this);
                     // The unsigned casts make a negative height compare as a very large value.
-                    flag7 = (uint)RectHeight.Get(ref rectangle3) > (uint)Literals.GetInt(13304);
+                    flag7 = (uint)this.PlateROI.Height > (uint)Literals.GetInt(13304);
                 }
                 else
                 {
@@ -998,16 +993,15 @@ namespace AI.ANPR
                 if (flag7)
                 {
                     // The size and bounds checks below read plateRoi, while the crop further down
-                    // uses the rectangle from PlateRegion.Get. Each check that fails makes the
-                    // method return null.
-                    bool flag4 = RoiWidth.Get(ref this.plateRoi) < Literals.GetInt(13312);
+                    // uses PlateROI. Each check that fails makes the method return null.
+                    bool flag4 = this.plateRoi.Width < Literals.GetInt(13312);
                     if (flag4)
                     {
                         result = null;
                     }
                     else
                     {
-                        bool flag5 = RoiHeight.Get(ref this.plateRoi) < Literals.GetInt(13316);
+                        bool flag5 = this.plateRoi.Height < Literals.GetInt(13316);
                         if (flag5)
                         {
                             result = null;
@@ -1017,14 +1011,14 @@ namespace AI.ANPR
                             // The comparison is turned into 1 or 0 and matched against a literal.
                             // So whether the ROI ending inside or outside the image leads to null
                             // depends on that literal.
-                            bool flag6 = (RoiRight.Get(ref this.plateRoi) < MatWidth.Get(this.image) ? 1 : 0) == Literals.GetInt(13320);
+                            bool flag6 = (this.plateRoi.Right < this.image.Width ? 1 : 0) == Literals.GetInt(13320);
                             if (flag6)
                             {
                                 result = null;
                             }
                             else
                             {
-                                bool flag9 = (RoiBottom.Get(ref this.plateRoi) < MatHeight.Get(this.image) ? 1 : 0) == Literals.GetInt(13324);
+                                bool flag9 = (this.plateRoi.Bottom < this.image.Height ? 1 : 0) == Literals.GetInt(13324);
                                 if (flag9)
                                 {
                                     result = null;
@@ -1034,8 +1028,8 @@ namespace AI.ANPR
                                     // The crop is taken from the current image, which is the one
                                     // already cut by ProcessImage, not the bitmap originally
                                     // loaded.
-                                    Mat mat = MatCrop.Crop(this.image, PlateRegion.Get(this));
-                                    Bitmap bitmap = Sentinel46.ToBitmap(MatImage.Convert(mat));
+                                    Mat mat = new Mat(this.image, this.PlateROI);
+                                    Bitmap bitmap = (Bitmap)mat.Bitmap.Clone();
                                     result = bitmap;
                                 }
                             }
@@ -1450,8 +1444,8 @@ namespace Anpr.Engine
             originalImage = original;
             workImage = work;
             maskImage = mask;
-            width = MatWidth.Get(work);
-            height = MatHeight.Get(work);
+            width = work.Width;
+            height = work.Height;
             results = new List<PlateResult>();
             // The vehicle type set at the top of the constructor is replaced here by the caller's
             // value.

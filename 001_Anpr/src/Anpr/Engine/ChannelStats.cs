@@ -18,13 +18,13 @@ namespace Anpr.Engine
         {
             if (byColumns)
             {
-                count = ek.bhn(matrix);
+                count = matrix.Cols;
                 values = new int[count];
                 // Each slot of values is written exactly once, at its own index.
                 for (int index = Literals.abl(20724); index < count; index += Literals.abl(20728))
                 {
-                    Matrix<byte> line = jq.bsm(matrix, index);
-                    values[index] = lh.bwa(line);
+                    Matrix<byte> line = matrix.GetCol(index);
+                    values[index] = CvInvoke.CountNonZero(line);
                     // The comparisons are strict, so when values tie, the earliest index keeps the
                     // record.
                     if (maxValue < values[index])
@@ -41,12 +41,12 @@ namespace Anpr.Engine
             }
             else
             {
-                count = cq.bdz(matrix);
+                count = matrix.Rows;
                 values = new int[count];
                 for (int index = Literals.abl(20732); index < count; index += Literals.abl(20736))
                 {
-                    Matrix<byte> line = nc.bzs(matrix, index);
-                    values[index] = lh.bwa(line);
+                    Matrix<byte> line = matrix.GetRow(index);
+                    values[index] = CvInvoke.CountNonZero(line);
                     if (maxValue < values[index])
                     {
                         maxValue = values[index];
@@ -71,16 +71,16 @@ namespace Anpr.Engine
             maxIndex = Literals.abl(20748);
             minIndex = Literals.abl(20752);
             // The scan slices this new byte matrix sized from the image, not the Mat itself.
-            Matrix<byte> matrix = new Matrix<byte>(ga.bkz(image), co.bdv(image), Literals.abl(20756));
-            gc.bld(image, matrix, null);
+            Matrix<byte> matrix = new Matrix<byte>(image.Rows, image.Cols, Literals.abl(20756));
+            image.CopyTo(matrix, null);
             if (byColumns)
             {
-                count = ek.bhn(matrix);
+                count = matrix.Cols;
                 values = new int[count];
                 for (int index = Literals.abl(20760); index < count; index += Literals.abl(20764))
                 {
-                    Matrix<byte> line = jq.bsm(matrix, index);
-                    values[index] = lh.bwa(line);
+                    Matrix<byte> line = matrix.GetCol(index);
+                    values[index] = CvInvoke.CountNonZero(line);
                     if (maxValue < values[index])
                     {
                         maxValue = values[index];
@@ -95,12 +95,12 @@ namespace Anpr.Engine
             }
             else
             {
-                count = cq.bdz(matrix);
+                count = matrix.Rows;
                 values = new int[count];
                 for (int index = Literals.abl(20768); index < count; index += Literals.abl(20772))
                 {
-                    Matrix<byte> line = nc.bzs(matrix, index);
-                    values[index] = lh.bwa(line);
+                    Matrix<byte> line = matrix.GetRow(index);
+                    values[index] = CvInvoke.CountNonZero(line);
                     if (maxValue < values[index])
                     {
                         maxValue = values[index];

@@ -76,10 +76,7 @@ namespace Anpr.Engine
         [Serializable]
         internal sealed class PointComparer
         {
-            /// <summary>
-            /// Built by ip.bqg during type initialisation.
-            /// </summary>
-            public static readonly PointComparer Default = ip.bqg();
+            public static readonly PointComparer Default = new PointComparer();
 
             public static Comparison<p> AscendingComparer;
 
@@ -90,18 +87,16 @@ namespace Anpr.Engine
             }
 
             /// <summary>
-            /// Both comparisons key on ei.bhj of each point's abp field.
+            /// Both comparisons key on the X of each point's abp field.
             /// </summary>
             internal int CompareAscending(p left, p right)
             {
-                int leftKey = ei.bhj(ref left.abp);
-                return IntComparer.bdb(ref leftKey, ei.bhj(ref right.abp));
+                return left.abp.X.CompareTo(right.abp.X);
             }
 
             internal int CompareDescending(p left, p right)
             {
-                int rightKey = ei.bhj(ref right.abp);
-                return IntComparer.bdb(ref rightKey, ei.bhj(ref left.abp));
+                return right.abp.X.CompareTo(left.abp.X);
             }
         }
     }

@@ -38,39 +38,31 @@ namespace Anpr.Engine
                 int height = Literals.abl(19504);
                 // Values from each item are summed here and divided once after the loop, so the
                 // scanner is built from an average rather than any single item.
-                foreach (PlateCandidate3 item in ie.bpo(plate))
+                foreach (PlateCandidate3 item in plate.Characters)
                 {
-                    PlateCandidate3 candidate = item;
-                    height += gr.bml(ref candidate.Bounds);
+                    height += item.Bounds.Height;
                 }
-                height /= kg.btu(ie.bpo(plate));
+                height /= plate.Characters.Count;
                 scanner = new PlateScanner(height, Literals.abl(19508) != 0, mode, vehicleType);
                 scanner.GrayImage = grayImage;
-                Rectangle area = gh.blr(plate);
-                scanner.SourceImage = new Emgu.CV.Mat(ql.cgk(ref area), (Emgu.CV.CvEnum.DepthType)Literals.abl(19512), Literals.abl(19516));
-                Mat source = jc.bri(frame);
-                // area is reloaded from the plate before every ref call because a ref argument may
-                // be changed by the call it is passed to.
-                area = gh.blr(plate);
-                Point location = fq.bkf(ref area);
-                area = gh.blr(plate);
-                // This Mat is a view that shares pixels with source rather than a copy. The
-                // rectangle must lie inside source, or OpenCV throws and the catch below swallows
+                scanner.SourceImage = new Mat(plate.Area.Size, (DepthType)Literals.abl(19512), Literals.abl(19516));
+                // This Mat is a view that shares pixels with frame rather than a copy. The
+                // rectangle must lie inside frame, or OpenCV throws and the catch below swallows
                 // it.
-                Mat roi = new Emgu.CV.Mat(source, new Rectangle(location, ql.cgk(ref area)));
-                gc.bld(roi, scanner.SourceImage, null);
+                Mat roi = new Mat(frame, plate.Area);
+                roi.CopyTo(scanner.SourceImage, null);
                 roi.Dispose();
                 // Only detected candidates get the extra overlay pass on SourceImage. Other
                 // candidates keep SourceImage as it was set just above.
                 if (detected)
                 {
-                    Mat overlay = new Emgu.CV.Mat(hg.bnq(scanner.SourceImage), (Emgu.CV.CvEnum.DepthType)Literals.abl(19520), Literals.abl(19524));
-                    sa.cjs(overlay, new MCvScalar(Literals.cue(19528)), null);
-                    qw.chi(overlay, scanner.SourceImage, scanner.SourceImage, null, (Emgu.CV.CvEnum.DepthType)Literals.abl(19536));
+                    Mat overlay = new Mat(scanner.SourceImage.Size, (DepthType)Literals.abl(19520), Literals.abl(19524));
+                    overlay.SetTo(new MCvScalar(Literals.cue(19528)), null);
+                    CvInvoke.Subtract(overlay, scanner.SourceImage, scanner.SourceImage, null, (DepthType)Literals.abl(19536));
                     overlay.Dispose();
                 }
                 IsDetected = detected;
-                bounds = gh.blr(plate);
+                bounds = plate.Area;
             }
             catch (Exception)
             {
@@ -126,8 +118,8 @@ namespace Anpr.Engine
                     else if (chord > Literals.cue(21976))
                         penalty += chord - Literals.cue(21984);
                 }
-                startRatio = (double)kv.bvc(ref start.abp) / (double)scale;
-                endRatio = (double)kv.bvc(ref end.abp) / (double)scale;
+                startRatio = (double)start.abp.Y / (double)scale;
+                endRatio = (double)end.abp.Y / (double)scale;
                 minRatio = startRatio < endRatio ? startRatio : endRatio;
                 // This penalty is proportional to Cost, so a short endpoint costs a strong pair
                 // more than a weak one.

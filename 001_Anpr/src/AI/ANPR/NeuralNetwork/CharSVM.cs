@@ -31,7 +31,7 @@ namespace AI.ANPR.NeuralNetwork
             // c is the training label. Predictions are cast straight back to char, so it holds a
             // character code.
             character = c;
-            HOGFeature = oe.cby(anyimg);
+            HOGFeature = CharSVM.HogDiscription(anyimg);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace AI.ANPR.NeuralNetwork
 
         public static Matrix<float> GetFeature(Matrix<float> img)
         {
-            return ap.aul(img);
+            return ZoneAVR(img);
         }
 
         public static List<CharSVM> GetCharSVNList(List<CharSVM> lst, int c)

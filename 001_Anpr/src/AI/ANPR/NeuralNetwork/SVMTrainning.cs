@@ -53,7 +53,7 @@ namespace AI.ANPR.NeuralNetwork
                         Mat imgThreshold = new Mat();
                         imgInput = CvInvoke.Imread(currFile, (LoadImageType)Literals.abl(19940));
 
-                        if ((hz.bpc(imgInput) == Literals.abl(19944) ? 1 : 0) == Literals.abl(19948))
+                        if ((imgInput.NumberOfChannels == Literals.abl(19944) ? 1 : 0) == Literals.abl(19948))
                         {
                             CvInvoke.CvtColor(imgInput, imgGray, (ColorConversion)Literals.abl(19952), Literals.abl(19956));
                             double ret = CvInvoke.Threshold(imgGray, imgThreshold, Literals.cue(19960), Literals.cue(19968), (ThresholdType)Literals.abl(19976));
@@ -203,7 +203,7 @@ namespace AI.ANPR.NeuralNetwork
             int iA;
 
             // Features come from the same call as in training, so the row width matches the model.
-            Matrix<float> feature = oe.cby(imgThreshold);
+            Matrix<float> feature = CharSVM.HogDiscription(imgThreshold);
             iA = (int)svmClassifier.Predict(feature);
 
             feature.Dispose();
