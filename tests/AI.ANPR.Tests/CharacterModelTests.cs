@@ -56,7 +56,7 @@ namespace AI.ANPR.Tests
             DrawnCharacters.Train();
             SVMTrainning reader = new SVMTrainning();
             Bitmap eight = DrawnCharacters.Draw('8', 40, Point.Empty);
-            string model = StringTable.abn(8177);
+            string model = StringTable.Get(8177);
             try
             {
                 new SVMTrainning().Dispose();

@@ -90,11 +90,11 @@ namespace AI.ANPR.Tests
         [Fact]
         public void PointsSortEitherWayByX()
         {
-            System.Collections.Generic.List<p> points = new System.Collections.Generic.List<p> { new p(new Point(1, 0), 0), new p(new Point(3, 0), 0), new p(new Point(2, 0), 0) };
+            System.Collections.Generic.List<ScoredPoint> points = new System.Collections.Generic.List<ScoredPoint> { new ScoredPoint(new Point(1, 0), 0), new ScoredPoint(new Point(3, 0), 0), new ScoredPoint(new Point(2, 0), 0) };
             points.Sort(PointOrdering.PointComparer.Default.CompareAscending);
-            Assert.Equal(new[] { 1, 2, 3 }, points.ConvertAll(point => point.abp.X));
+            Assert.Equal(new[] { 1, 2, 3 }, points.ConvertAll(point => point.Location.X));
             points.Sort(PointOrdering.PointComparer.Default.CompareDescending);
-            Assert.Equal(new[] { 3, 2, 1 }, points.ConvertAll(point => point.abp.X));
+            Assert.Equal(new[] { 3, 2, 1 }, points.ConvertAll(point => point.Location.X));
         }
 
         [Fact]

@@ -21,7 +21,7 @@ namespace Anpr.Engine
                 count = matrix.Cols;
                 values = new int[count];
                 // Each slot of values is written exactly once, at its own index.
-                for (int index = Literals.abl(20724); index < count; index += Literals.abl(20728))
+                for (int index = Literals.GetInt(20724); index < count; index += Literals.GetInt(20728))
                 {
                     Matrix<byte> line = matrix.GetCol(index);
                     values[index] = CvInvoke.CountNonZero(line);
@@ -43,7 +43,7 @@ namespace Anpr.Engine
             {
                 count = matrix.Rows;
                 values = new int[count];
-                for (int index = Literals.abl(20732); index < count; index += Literals.abl(20736))
+                for (int index = Literals.GetInt(20732); index < count; index += Literals.GetInt(20736))
                 {
                     Matrix<byte> line = matrix.GetRow(index);
                     values[index] = CvInvoke.CountNonZero(line);
@@ -66,18 +66,18 @@ namespace Anpr.Engine
             // The extremes are re-seeded from Literals before scanning. If count is zero the loop
             // never runs, and these seeds are what MaxValue, MinValue, MaxIndex and MinIndex
             // return.
-            maxValue = Literals.abl(20740);
-            minValue = Literals.abl(20744);
-            maxIndex = Literals.abl(20748);
-            minIndex = Literals.abl(20752);
+            maxValue = Literals.GetInt(20740);
+            minValue = Literals.GetInt(20744);
+            maxIndex = Literals.GetInt(20748);
+            minIndex = Literals.GetInt(20752);
             // The scan slices this new byte matrix sized from the image, not the Mat itself.
-            Matrix<byte> matrix = new Matrix<byte>(image.Rows, image.Cols, Literals.abl(20756));
+            Matrix<byte> matrix = new Matrix<byte>(image.Rows, image.Cols, Literals.GetInt(20756));
             image.CopyTo(matrix, null);
             if (byColumns)
             {
                 count = matrix.Cols;
                 values = new int[count];
-                for (int index = Literals.abl(20760); index < count; index += Literals.abl(20764))
+                for (int index = Literals.GetInt(20760); index < count; index += Literals.GetInt(20764))
                 {
                     Matrix<byte> line = matrix.GetCol(index);
                     values[index] = CvInvoke.CountNonZero(line);
@@ -97,7 +97,7 @@ namespace Anpr.Engine
             {
                 count = matrix.Rows;
                 values = new int[count];
-                for (int index = Literals.abl(20768); index < count; index += Literals.abl(20772))
+                for (int index = Literals.GetInt(20768); index < count; index += Literals.GetInt(20772))
                 {
                     Matrix<byte> line = matrix.GetRow(index);
                     values[index] = CvInvoke.CountNonZero(line);
@@ -149,12 +149,12 @@ namespace Anpr.Engine
 
         private int[] values;
 
-        private int maxValue = Literals.abl(20708);
+        private int maxValue = Literals.GetInt(20708);
 
-        private int minValue = Literals.abl(20712);
+        private int minValue = Literals.GetInt(20712);
 
-        private int maxIndex = Literals.abl(20716);
+        private int maxIndex = Literals.GetInt(20716);
 
-        private int minIndex = Literals.abl(20720);
+        private int minIndex = Literals.GetInt(20720);
     }
 }

@@ -78,25 +78,25 @@ namespace Anpr.Engine
         {
             public static readonly PointComparer Default = new PointComparer();
 
-            public static Comparison<p> AscendingComparer;
+            public static Comparison<ScoredPoint> AscendingComparer;
 
-            public static Comparison<p> DescendingComparer;
+            public static Comparison<ScoredPoint> DescendingComparer;
 
             public PointComparer()
             {
             }
 
             /// <summary>
-            /// Both comparisons key on the X of each point's abp field.
+            /// Both comparisons key on the X of each point's Location field.
             /// </summary>
-            internal int CompareAscending(p left, p right)
+            internal int CompareAscending(ScoredPoint left, ScoredPoint right)
             {
-                return left.abp.X.CompareTo(right.abp.X);
+                return left.Location.X.CompareTo(right.Location.X);
             }
 
-            internal int CompareDescending(p left, p right)
+            internal int CompareDescending(ScoredPoint left, ScoredPoint right)
             {
-                return right.abp.X.CompareTo(left.abp.X);
+                return right.Location.X.CompareTo(left.Location.X);
             }
         }
     }

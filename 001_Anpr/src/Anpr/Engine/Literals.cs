@@ -279,7 +279,7 @@ namespace Anpr.Engine
             { 10140, 1 },
             // ProjectionProfile.cs
             { 9056, 1 },
-            // PlateCandidate3.cs
+            // ContourCandidate.cs
             { 6548, -1 },
             { 6552, 0 },
             { 6556, 1 },
@@ -308,7 +308,7 @@ namespace Anpr.Engine
             { 6732, 2.0 },
             { 6740, 2.0 },
             { 6748, 1 },
-            // PlateCandidate2.cs: PlateCandidate2, SegmentScore
+            // PlateRegion.cs: PlateRegion, SegmentScore
             { 19480, 0 },
             { 19484, 0 },
             { 19488, 0 },

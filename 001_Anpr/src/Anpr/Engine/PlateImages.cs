@@ -14,9 +14,9 @@ namespace Anpr.Engine
     /// </summary>
     internal sealed class PlateImages
     {
-        double areaRedPercent = Literals.cue(20360);
+        double areaRedPercent = Literals.GetDouble(20360);
 
-        double areaDiv = Literals.cue(20368);
+        double areaDiv = Literals.GetDouble(20368);
 
         private Mat MatOriginal;
 

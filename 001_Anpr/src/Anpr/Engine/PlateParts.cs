@@ -19,24 +19,24 @@ namespace Anpr.Engine
     /// <summary>
     /// A point with a strength, as paired by SegmentScore.
     /// </summary>
-    internal sealed class p
+    internal sealed class ScoredPoint
     {
-        public Point abp;
-        public int ach;
+        public Point Location;
+        public int Strength;
 
-        public p(Point point, int strength)
+        public ScoredPoint(Point point, int strength)
         {
-            abp = point;
-            ach = strength;
+            Location = point;
+            Strength = strength;
         }
 
         /// <summary>
         /// Distance to the other point, rounded to whole pixels.
         /// </summary>
-        public int acl(p other)
+        public int DistanceTo(ScoredPoint other)
         {
-            double dx = abp.X - other.abp.X;
-            double dy = abp.Y - other.abp.Y;
+            double dx = Location.X - other.Location.X;
+            double dy = Location.Y - other.Location.Y;
             return (int)Math.Round(Math.Sqrt(dx * dx + dy * dy));
         }
     }
@@ -61,10 +61,10 @@ namespace Anpr.Engine
 /// </summary>
 internal sealed class PlateResult
 {
-    public List<PlateCandidate3> Characters;
+    public List<ContourCandidate> Characters;
     public Rectangle Area;
 
-    public PlateResult(List<PlateCandidate3> characters, Rectangle area)
+    public PlateResult(List<ContourCandidate> characters, Rectangle area)
     {
         Characters = characters;
         Area = area;

@@ -14,8 +14,8 @@ namespace Anpr.Engine
         public Mat GrayImage;
         public Mat BinaryImage;
         public Mat[] ChannelImages;
-        public List<PlateCandidate3>[] CandidateGroups;
-        public List<PlateCandidate3> Candidates;
+        public List<ContourCandidate>[] CandidateGroups;
+        public List<ContourCandidate> Candidates;
         public int Stage;
         public double ScaleFactor;
         public int MaxIterations;
@@ -31,7 +31,7 @@ namespace Anpr.Engine
         public int MaxWidth;
         public bool DebugEnabled;
         public bool Verbose;
-        public List<List<PlateCandidate3>> CandidateRows;
+        public List<List<ContourCandidate>> CandidateRows;
         public int MinCharCount;
         public int MaxCharCount;
         public int MinGap;
@@ -117,7 +117,7 @@ namespace Anpr.Engine
             ChannelImages = new Mat[Utility.GetOptionFlag05()];
             for (int i = Literals.GetInt32(7856); i < Utility.GetOptionFlag05(); i += Literals.GetInt32(7860))
                 ChannelImages[i] = new Mat();
-            CandidateGroups = new List<PlateCandidate3>[Utility.GetOptionFlag05()];
+            CandidateGroups = new List<ContourCandidate>[Utility.GetOptionFlag05()];
             ResultText = "";
         }
     }

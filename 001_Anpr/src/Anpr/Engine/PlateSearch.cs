@@ -15,7 +15,7 @@ namespace AI.ANPR
     {
         /// <summary>
         /// Finds the plate in the current image and reads it. Characters are contours that pass
-        /// PlateCandidate3's limits; neighbours of a like height form a plate of one or two rows;
+        /// ContourCandidate's limits; neighbours of a like height form a plate of one or two rows;
         /// each character of the plate's image is read by the SVM model, left to right, top row
         /// first.
         /// </summary>
@@ -28,7 +28,7 @@ namespace AI.ANPR
                 Stopwatch watch = Stopwatch.StartNew();
                 detector.PlateString = "";
                 detector.plateRoi = Rectangle.Empty;
-                if (reader == null && File.Exists(StringTable.abn(8177)))
+                if (reader == null && File.Exists(StringTable.Get(8177)))
                 {
                     reader = new SVMTrainning();
                     reader.LoadSVMModel();
@@ -78,14 +78,14 @@ namespace AI.ANPR
             /// Contours of the white shapes that pass the character limits, without the shapes that
             /// lie inside another one (the holes of 0, 8, A...).
             /// </summary>
-            private static List<PlateCandidate3> FindCharacters(Mat binary)
+            private static List<ContourCandidate> FindCharacters(Mat binary)
             {
-                List<PlateCandidate3> found = new List<PlateCandidate3>();
+                List<ContourCandidate> found = new List<ContourCandidate>();
                 VectorOfVectorOfPoint contours = new VectorOfVectorOfPoint();
                 CvInvoke.FindContours(binary, contours, null, RetrType.List, ChainApproxMethod.ChainApproxSimple);
                 for (int i = 0; i < contours.Size; i += 1)
                 {
-                    PlateCandidate3 candidate = new PlateCandidate3(contours[i]);
+                    ContourCandidate candidate = new ContourCandidate(contours[i]);
                     if (candidate.IsValid && StandsClear(binary, candidate.Bounds))
                         found.Add(candidate);
                 }
@@ -115,7 +115,7 @@ namespace AI.ANPR
             /// Joins characters of a like height that stand side by side, or one row above the
             /// other, into plates whose rows and shape suit the vehicle type.
             /// </summary>
-            private static List<global::PlateResult> FindPlates(List<PlateCandidate3> chars, DetectPlates detector)
+            private static List<global::PlateResult> FindPlates(List<ContourCandidate> chars, DetectPlates detector)
             {
                 int[] group = new int[chars.Count];
                 for (int i = 0; i < chars.Count; i += 1)
@@ -139,7 +139,7 @@ namespace AI.ANPR
                 List<global::PlateResult> plates = new List<global::PlateResult>();
                 for (int g = 0; g < chars.Count; g += 1)
                 {
-                    List<PlateCandidate3> members = new List<PlateCandidate3>();
+                    List<ContourCandidate> members = new List<ContourCandidate>();
                     for (int k = 0; k < chars.Count; k += 1)
                     {
                         if (group[k] == g)
@@ -151,7 +151,7 @@ namespace AI.ANPR
                     if (rows > 2 || (detector.VehicleType == EnumVehicleType.Oto && rows != 1) || (detector.VehicleType == EnumVehicleType.Moto && rows != 2))
                         continue;
                     Rectangle area = members[0].Bounds;
-                    foreach (PlateCandidate3 c in members)
+                    foreach (ContourCandidate c in members)
                         area = Rectangle.Union(area, c.Bounds);
                     int margin = members[0].Bounds.Height / 4;
                     area.Inflate(margin, margin);
@@ -181,10 +181,10 @@ namespace AI.ANPR
             /// The text rows of a plate, top first: a character whose centre lies in a row's span
             /// belongs to that row.
             /// </summary>
-            private static List<TextRow> SplitRows(List<PlateCandidate3> chars)
+            private static List<TextRow> SplitRows(List<ContourCandidate> chars)
             {
                 List<TextRow> rows = new List<TextRow>();
-                foreach (PlateCandidate3 c in chars)
+                foreach (ContourCandidate c in chars)
                 {
                     TextRow row = rows.Find(r => r.StartY <= c.CenterY && c.CenterY <= r.EndY);
                     if (row == null)
@@ -200,7 +200,7 @@ namespace AI.ANPR
             private static PlateInfo ReadPlate(DetectPlates detector, Mat gray, global::PlateResult plate, bool dark)
             {
                 List<TextRow> rows = SplitRows(plate.Characters);
-                PlateCandidate2 candidate = new PlateCandidate2(gray, plate, gray, rows.Count, detector.VehicleType, dark);
+                PlateRegion candidate = new PlateRegion(gray, plate, gray, rows.Count, detector.VehicleType, dark);
                 PlateScanner scanner = candidate.GetScanner();
                 if (scanner == null || candidate.GetBounds().IsEmpty || plate.Characters.Count < scanner.MinCharCount || plate.Characters.Count > scanner.MaxCharCount)
                     return null;
@@ -208,9 +208,9 @@ namespace AI.ANPR
                 string text = "";
                 foreach (TextRow row in rows)
                 {
-                    List<PlateCandidate3> rowChars = plate.Characters.FindAll(c => row.StartY <= c.CenterY && c.CenterY <= row.EndY);
+                    List<ContourCandidate> rowChars = plate.Characters.FindAll(c => row.StartY <= c.CenterY && c.CenterY <= row.EndY);
                     rowChars.Sort();
-                    foreach (PlateCandidate3 c in rowChars)
+                    foreach (ContourCandidate c in rowChars)
                     {
                         Rectangle box = c.Bounds;
                         box.Offset(-plate.Area.X, -plate.Area.Y);

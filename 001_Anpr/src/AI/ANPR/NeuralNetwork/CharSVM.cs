@@ -18,14 +18,14 @@ namespace AI.ANPR.NeuralNetwork
     {
         public Matrix<float> imgDataReshaped;
         public Matrix<float> HOGFeature;
-        public int character = Literals.abl(19908);
+        public int character = Literals.GetInt(19908);
         public string strFilename = "";
         public CharSVM()
         {
         }
         public CharSVM(int c, Mat anyimg)
         {
-            character = Literals.abl(19912);
+            character = Literals.GetInt(19912);
             strFilename = "";
 
             // c is the training label. Predictions are cast straight back to char, so it holds a

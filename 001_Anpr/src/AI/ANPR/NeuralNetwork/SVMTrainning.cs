@@ -29,14 +29,14 @@ namespace AI.ANPR.NeuralNetwork
         }
         public void GenerateData()
         {
-            string[] folders = Directory.GetDirectories(StringTable.abn(8136));
+            string[] folders = Directory.GetDirectories(StringTable.Get(8136));
             listSVNChar = new List<CharSVM>();
             for (int i = 0; i < folders.Length; i += 1)
             {
-                string[] m = new string[] { StringTable.abn(8161), StringTable.abn(643) };
+                string[] m = new string[] { StringTable.Get(8161), StringTable.Get(643) };
                 // GetExtension returns the dot and the extension, and it is lowercased, so entries
                 // in m must be lowercase and include the dot.
-                var files = Directory.GetFiles(folders[i], StringTable.abn(8170)).Where(s => m.Contains(Path.GetExtension(s).ToLower())).ToArray();
+                var files = Directory.GetFiles(folders[i], StringTable.Get(8170)).Where(s => m.Contains(Path.GetExtension(s).ToLower())).ToArray();
                 //Get the charater from the filename
                 byte[] ascii = System.Text.Encoding.ASCII.GetBytes(folders[i]);
                 // The label is the last byte of the folder path, meaning the folder name's final
@@ -51,16 +51,16 @@ namespace AI.ANPR.NeuralNetwork
                         Mat imgInput;
                         Mat imgGray = new Mat();
                         Mat imgThreshold = new Mat();
-                        imgInput = CvInvoke.Imread(currFile, (LoadImageType)Literals.abl(19940));
+                        imgInput = CvInvoke.Imread(currFile, (LoadImageType)Literals.GetInt(19940));
 
-                        if ((imgInput.NumberOfChannels == Literals.abl(19944) ? 1 : 0) == Literals.abl(19948))
+                        if ((imgInput.NumberOfChannels == Literals.GetInt(19944) ? 1 : 0) == Literals.GetInt(19948))
                         {
-                            CvInvoke.CvtColor(imgInput, imgGray, (ColorConversion)Literals.abl(19952), Literals.abl(19956));
-                            double ret = CvInvoke.Threshold(imgGray, imgThreshold, Literals.cue(19960), Literals.cue(19968), (ThresholdType)Literals.abl(19976));
+                            CvInvoke.CvtColor(imgInput, imgGray, (ColorConversion)Literals.GetInt(19952), Literals.GetInt(19956));
+                            double ret = CvInvoke.Threshold(imgGray, imgThreshold, Literals.GetDouble(19960), Literals.GetDouble(19968), (ThresholdType)Literals.GetInt(19976));
                         }
                         else
                         {
-                            double ret = CvInvoke.Threshold(imgInput, imgThreshold, Literals.cue(19980), Literals.cue(19988), (ThresholdType)Literals.abl(19996));
+                            double ret = CvInvoke.Threshold(imgInput, imgThreshold, Literals.GetDouble(19980), Literals.GetDouble(19988), (ThresholdType)Literals.GetInt(19996));
                         }
 
                         CharSVM newChar = new CharSVM(charval, imgThreshold);
@@ -120,7 +120,7 @@ namespace AI.ANPR.NeuralNetwork
                 // charRecognize to use the new model. A failed training leaves the saved model as
                 // it was.
                 if (bSuccess)
-                    svmParams.Save(StringTable.abn(8177));
+                    svmParams.Save(StringTable.Get(8177));
             }
             finally
             {
@@ -137,7 +137,7 @@ namespace AI.ANPR.NeuralNetwork
             {
 
             svmClassifier = new Emgu.CV.ML.SVM();
-            using (FileStorage fs = new FileStorage(StringTable.abn(8177), (FileStorage.Mode)Literals.abl(20052), null))
+            using (FileStorage fs = new FileStorage(StringTable.Get(8177), (FileStorage.Mode)Literals.GetInt(20052), null))
             {
             svmClassifier.Read(fs.GetRoot());
             Mat supportVectors = svmClassifier.GetSupportVectors();
@@ -222,7 +222,7 @@ namespace AI.ANPR.NeuralNetwork
                     bflag = true;
                     // On the first sample whose sampled features match, both names are logged and
                     // charX's file is moved to a DupeChar folder beside the class folders.
-                    LicenseStore.air(charX.strFilename + StringTable.abn(8202) + charY.strFilename);
+                    LicenseStore.air(charX.strFilename + StringTable.Get(8202) + charY.strFilename);
                     string currentFile = charX.strFilename;
                     string newDir = "";
                     string[] file = currentFile.Split(new char[] { '\\' });

@@ -11,7 +11,7 @@ namespace Anpr.Engine
     /// Contour-based plate candidate. IsValid is set true only when every size check passes; an
     /// early return leaves the other fields at their defaults.
     /// </summary>
-    internal sealed class PlateCandidate3 : IComparable
+    internal sealed class ContourCandidate : IComparable
     {
         public VectorOfPoint Contour;
         public Rectangle Bounds;
@@ -27,7 +27,7 @@ namespace Anpr.Engine
         public int Area;
         public bool IsValid;
 
-        public PlateCandidate3(VectorOfPoint contour)
+        public ContourCandidate(VectorOfPoint contour)
         {
             FillRatio = Literals.GetDouble(6608);
             IsValid = Literals.GetInt32(6616) != 0;
@@ -76,7 +76,7 @@ namespace Anpr.Engine
         /// <summary>
         /// Same checks without the width limits, plus a fill test against the mask.
         /// </summary>
-        public PlateCandidate3(VectorOfPoint contour, Mat mask)
+        public ContourCandidate(VectorOfPoint contour, Mat mask)
         {
             FillRatio = Literals.GetDouble(6652);
             IsValid = Literals.GetInt32(6660) != 0;
@@ -129,12 +129,12 @@ namespace Anpr.Engine
         }
 
         /// <summary>
-        /// Orders candidates left to right by CenterX. An argument that is not a PlateCandidate3
+        /// Orders candidates left to right by CenterX. An argument that is not a ContourCandidate
         /// makes other null, and the first comparison then throws NullReferenceException.
         /// </summary>
         public int CompareTo(object obj)
         {
-            PlateCandidate3 other = obj as PlateCandidate3;
+            ContourCandidate other = obj as ContourCandidate;
             if (CenterX < other.CenterX)
                 return Literals.GetInt32(6548);
             else if (CenterX == other.CenterX)
