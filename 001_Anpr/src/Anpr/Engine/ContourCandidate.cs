@@ -35,22 +35,22 @@ namespace Anpr.Engine
             // reach Contour.
             Contour = new VectorOfPoint(contour.ToArray());
             Bounds = CvInvoke.BoundingRectangle(contour);
-            if (Bounds.Width < Utility.GetHueBins())
+            if (Bounds.Width < Utility.GetMinCharWidth())
             {
                 return;
             }
-            else if (Bounds.Width > Utility.GetValBins())
+            else if (Bounds.Width > Utility.GetMaxCharWidth())
             {
                 return;
             }
 
             // For example, a 120 by 40 box gives Area 4800 and AspectRatio 40 / 120 = 0.333.
             Area = Bounds.Height * Bounds.Width;
-            if (Area < Utility.GetCropTop())
+            if (Area < Utility.GetMinCharArea())
             {
                 return;
             }
-            else if (Area > Utility.GetCropBottom())
+            else if (Area > Utility.GetMaxCharArea())
             {
                 return;
             }
@@ -58,7 +58,7 @@ namespace Anpr.Engine
             AspectRatio = (double)Bounds.Height / (double)Bounds.Width;
             // Below GetOptionFlag08 the outcome rests on a literal flag; otherwise the candidate
             // is rejected above GetOptionFlag09.
-            if (AspectRatio < Utility.GetOptionFlag08() ? Literals.GetInt32(6620) != 0 : AspectRatio > Utility.GetOptionFlag09())
+            if (AspectRatio < Utility.GetMinCharAspect() ? Literals.GetInt32(6620) != 0 : AspectRatio > Utility.GetMaxCharAspect())
             {
                 return;
             }
@@ -84,16 +84,16 @@ namespace Anpr.Engine
             Bounds = CvInvoke.BoundingRectangle(contour);
 
             Area = Bounds.Height * Bounds.Width;
-            if (Area < Utility.GetCropTop())
+            if (Area < Utility.GetMinCharArea())
             {
                 return;
             }
-            else if (Area > Utility.GetCropBottom())
+            else if (Area > Utility.GetMaxCharArea())
             {
                 return;
             }
             AspectRatio = (double)Bounds.Height / (double)Bounds.Width;
-            if (AspectRatio < Utility.GetOptionFlag08() ? Literals.GetInt32(6672) != 0 : AspectRatio > Utility.GetOptionFlag09() + Literals.GetDouble(6664))
+            if (AspectRatio < Utility.GetMinCharAspect() ? Literals.GetInt32(6672) != 0 : AspectRatio > Utility.GetMaxCharAspect() + Literals.GetDouble(6664))
             {
                 return;
             }

@@ -28,8 +28,8 @@ namespace Anpr.Engine
             variance = Literals.GetDouble(10084);
             median = Literals.GetDouble(10092);
             offset = Literals.GetDouble(10100);
-            // Utility.GetSatBins() decides which processing path runs.
-            if (Utility.GetSatBins())
+            // Utility.GetFineHistogram() decides which processing path runs.
+            if (Utility.GetFineHistogram())
                 ProcessPrimary(input);
             else
                 ProcessSecondary(input);
@@ -45,7 +45,7 @@ namespace Anpr.Engine
             // channel count from the literal table.
             Matrix<byte> row_array = new Matrix<byte>(input.Rows, input.Cols, Literals.GetInt32(10140));
             input.CopyTo(row_array, null);
-            if (Utility.GetSatBins())
+            if (Utility.GetFineHistogram())
                 ProcessPrimary(row_array);
             else
                 ProcessSecondary(row_array);

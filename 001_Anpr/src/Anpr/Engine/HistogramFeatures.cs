@@ -28,8 +28,8 @@ namespace Anpr.Engine
             deviation = Literals.GetDouble(8884);
             minimum = Literals.GetDouble(8892);
             offset = Literals.GetDouble(8900);
-            // Utility.GetSatBins() decides which of the two processing paths runs.
-            if (Utility.GetSatBins())
+            // Utility.GetFineHistogram() decides which of the two processing paths runs.
+            if (Utility.GetFineHistogram())
                 ProcessPrimary(input);
             else
                 ProcessSecondary(input);
@@ -45,7 +45,7 @@ namespace Anpr.Engine
             // count taken from the literal table.
             Matrix<byte> matrix = new Matrix<byte>(input.Rows, input.Cols, Literals.GetInt32(8940));
             input.CopyTo(matrix, null);
-            if (Utility.GetSatBins())
+            if (Utility.GetFineHistogram())
                 ProcessPrimary(matrix);
             else
                 ProcessSecondary(matrix);

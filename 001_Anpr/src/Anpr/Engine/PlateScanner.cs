@@ -114,10 +114,10 @@ namespace Anpr.Engine
             Stage = l;
             // Every channel slot gets an empty Mat, while CandidateGroups is only sized, so its
             // entries remain null.
-            ChannelImages = new Mat[Utility.GetOptionFlag05()];
-            for (int i = Literals.GetInt32(7856); i < Utility.GetOptionFlag05(); i += Literals.GetInt32(7860))
+            ChannelImages = new Mat[Utility.GetChannelCount()];
+            for (int i = Literals.GetInt32(7856); i < Utility.GetChannelCount(); i += Literals.GetInt32(7860))
                 ChannelImages[i] = new Mat();
-            CandidateGroups = new List<ContourCandidate>[Utility.GetOptionFlag05()];
+            CandidateGroups = new List<ContourCandidate>[Utility.GetChannelCount()];
             ResultText = "";
         }
     }

@@ -11,12 +11,12 @@ namespace Anpr.Engine
         int total;
 
         /// <summary>
-        /// Projection features of a byte block. Utility.GetSatBins() picks ProcessPrimary or
+        /// Projection features of a byte block. Utility.GetFineHistogram() picks ProcessPrimary or
         /// ProcessSecondary.
         /// </summary>
         public ProjectionProfile(Matrix<byte> input)
         {
-            if (Utility.GetSatBins())
+            if (Utility.GetFineHistogram())
                 ProcessPrimary(input);
             else
                 ProcessSecondary(input);
@@ -27,7 +27,7 @@ namespace Anpr.Engine
             // Copies the whole Mat into a byte matrix of the same size before processing.
             Matrix<byte> block_array = new Matrix<byte>(input.Rows, input.Cols, Literals.GetInt32(9056));
             input.CopyTo(block_array, null);
-            if (Utility.GetSatBins())
+            if (Utility.GetFineHistogram())
                 ProcessPrimary(block_array);
             else
                 ProcessSecondary(block_array);
