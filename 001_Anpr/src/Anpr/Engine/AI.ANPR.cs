@@ -684,15 +684,13 @@ namespace AI.ANPR
             usageLimit = Literals.GetInt(13412);
             // The vehicle type comes from the process-wide frame index. Two specific values select
             // their own types, and any other value falls to the last branch.
-            bool flag = EngineSettings.GetFrameIndex() == Literals.GetInt(13416);
-            if (flag)
+            if (EngineSettings.GetFrameIndex() == Literals.GetInt(13416))
             {
                 this.VehicleType = (EnumVehicleType)Literals.GetInt(13420);
             }
             else
             {
-                bool flag2 = EngineSettings.GetFrameIndex() == Literals.GetInt(13424);
-                if (flag2)
+                if (EngineSettings.GetFrameIndex() == Literals.GetInt(13424))
                 {
                     this.VehicleType = (EnumVehicleType)Literals.GetInt(13428);
                 }
@@ -824,8 +822,7 @@ namespace AI.ANPR
             int stride = bitmapdata.Stride;
             // Each supported pixel format maps to its own depth and channel count for the Mat. Any
             // format that is not listed reaches the throw below.
-            bool flag = (int)bitmap.PixelFormat == Literals.GetInt(13092);
-            if (flag)
+            if ((int)bitmap.PixelFormat == Literals.GetInt(13092))
             {
                 // The Mat is built from the locked bitmap's scan pointer and stride, so every use
                 // of those pixels must happen before the unlock further down.
@@ -833,29 +830,25 @@ namespace AI.ANPR
             }
             else
             {
-                bool flag2 = (int)bitmap.PixelFormat == Literals.GetInt(13104);
-                if (flag2)
+                if ((int)bitmap.PixelFormat == Literals.GetInt(13104))
                 {
                     this.image = new Mat(bitmap.Height, bitmap.Width, (DepthType)Literals.GetInt(13108), Literals.GetInt(13112), scan, stride);
                 }
                 else
                 {
-                    bool flag3 = (int)bitmap.PixelFormat == Literals.GetInt(13116);
-                    if (flag3)
+                    if ((int)bitmap.PixelFormat == Literals.GetInt(13116))
                     {
                         this.image = new Mat(bitmap.Height, bitmap.Width, (DepthType)Literals.GetInt(13120), Literals.GetInt(13124), scan, stride);
                     }
                     else
                     {
-                        bool flag4 = (int)bitmap.PixelFormat == Literals.GetInt(13128);
-                        if (flag4)
+                        if ((int)bitmap.PixelFormat == Literals.GetInt(13128))
                         {
                             this.image = new Mat(bitmap.Height, bitmap.Width, (DepthType)Literals.GetInt(13132), Literals.GetInt(13136), scan, stride);
                         }
                         else
                         {
-                            bool flag5 = (int)bitmap.PixelFormat != Literals.GetInt(13140);
-                            if (flag5)
+                            if ((int)bitmap.PixelFormat != Literals.GetInt(13140))
                             {
                                 bitmap.UnlockBits(bitmapdata);
                                 bitmap.Dispose();
@@ -871,8 +864,7 @@ namespace AI.ANPR
             // The conversion only runs when there are more channels than the literal allows.
             // Source and destination are the same Mat, so it writes new pixels of its own; any
             // other image is cloned, so none keeps the bitmap copy's pixels.
-            bool flag6 = this.image.NumberOfChannels > Literals.GetInt(13152);
-            if (flag6)
+            if (this.image.NumberOfChannels > Literals.GetInt(13152))
             {
                 CvInvoke.CvtColor(this.image, this.image, (ColorConversion)Literals.GetInt(13156), Literals.GetInt(13160));
             }
@@ -951,10 +943,9 @@ namespace AI.ANPR
             // height 450. The offsets are not checked, so margins adding up to more than the image
             // size give a width or height of zero or less.
             Rectangle rectangle = new Rectangle(leftOffset, topOffset, this.imageWidth - leftOffset - rightOffset, this.imageHeight - topOffset - bottomOffset);
-            Mat mat = new Mat(this.image, rectangle);
             // The image is replaced by the cropped one, so a second call crops the already cropped
             // image again.
-            this.image = mat;
+            this.image = new Mat(this.image, rectangle);
             this.imageWidth = this.image.Width;
             this.imageHeight = this.image.Height;
             // The plate search must run after the width and height are refreshed, because it
@@ -970,39 +961,35 @@ namespace AI.ANPR
         {
             // When this literal is nonzero, the method returns null without looking at the plate
             // region.
-            bool flag = Literals.GetInt(13300) != 0;
             Bitmap result;
-            if (flag)
+            if (Literals.GetInt(13300) != 0)
             {
                 result = null;
             }
             else
             {
-                bool flag2 = this.PlateROI.Width != 0;
-                bool flag7;
-                if (flag2)
+                bool hasSize;
+                if (this.PlateROI.Width != 0)
                 {
                     // The unsigned casts make a negative height compare as a very large value.
-                    flag7 = (uint)this.PlateROI.Height > (uint)Literals.GetInt(13304);
+                    hasSize = (uint)this.PlateROI.Height > (uint)Literals.GetInt(13304);
                 }
                 else
                 {
-                    flag7 = Literals.GetInt(13308) != 0;
+                    hasSize = Literals.GetInt(13308) != 0;
                 }
 
-                if (flag7)
+                if (hasSize)
                 {
                     // The size and bounds checks below read plateRoi, while the crop further down
                     // uses PlateROI. Each check that fails makes the method return null.
-                    bool flag4 = this.plateRoi.Width < Literals.GetInt(13312);
-                    if (flag4)
+                    if (this.plateRoi.Width < Literals.GetInt(13312))
                     {
                         result = null;
                     }
                     else
                     {
-                        bool flag5 = this.plateRoi.Height < Literals.GetInt(13316);
-                        if (flag5)
+                        if (this.plateRoi.Height < Literals.GetInt(13316))
                         {
                             result = null;
                         }
@@ -1011,15 +998,13 @@ namespace AI.ANPR
                             // The comparison is turned into 1 or 0 and matched against a literal.
                             // So whether the ROI ending inside or outside the image leads to null
                             // depends on that literal.
-                            bool flag6 = (this.plateRoi.Right < this.image.Width ? 1 : 0) == Literals.GetInt(13320);
-                            if (flag6)
+                            if ((this.plateRoi.Right < this.image.Width ? 1 : 0) == Literals.GetInt(13320))
                             {
                                 result = null;
                             }
                             else
                             {
-                                bool flag9 = (this.plateRoi.Bottom < this.image.Height ? 1 : 0) == Literals.GetInt(13324);
-                                if (flag9)
+                                if ((this.plateRoi.Bottom < this.image.Height ? 1 : 0) == Literals.GetInt(13324))
                                 {
                                     result = null;
                                 }
@@ -1029,8 +1014,7 @@ namespace AI.ANPR
                                     // already cut by ProcessImage, not the bitmap originally
                                     // loaded.
                                     Mat mat = new Mat(this.image, this.PlateROI);
-                                    Bitmap bitmap = (Bitmap)mat.Bitmap.Clone();
-                                    result = bitmap;
+                                    result = (Bitmap)mat.Bitmap.Clone();
                                 }
                             }
                         }

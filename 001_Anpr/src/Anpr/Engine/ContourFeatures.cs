@@ -52,25 +52,21 @@ namespace Anpr.Engine
             row_array.Dispose();
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public int GetResult()
         {
             return result;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public double GetAverage()
         {
             return average;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public double GetVariance()
         {
             return variance;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public double GetMedian()
         {
             return median;

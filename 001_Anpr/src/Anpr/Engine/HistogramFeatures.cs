@@ -52,25 +52,21 @@ namespace Anpr.Engine
             matrix.Dispose();
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public int GetResult()
         {
             return result;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public double GetMean()
         {
             return mean;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public double GetDeviation()
         {
             return deviation;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public double GetMinimum()
         {
             return minimum;

@@ -42,55 +42,46 @@ namespace Anpr.Engine
         }
 
 
-        [System.Runtime.CompilerServices.SpecialName]
         public Mat GetOriginal()
         {
             return MatOriginal;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public Mat GetCannyPlate()
         {
             return MatCannyPlate;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public Mat GetThresholdImage()
         {
             return MatThreshold;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public Mat GetPlateLine()
         {
             return MatPlateLine;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public AI.ANPR.EnumVehicleType GetVehicleType()
         {
             return plateType;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public double GetThreshold()
         {
             return areaDiv;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetThreshold(double value)
         {
             areaDiv = value;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public double GetScore()
         {
             return areaRedPercent;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetScore(double value)
         {
             areaRedPercent = value;
@@ -113,37 +104,31 @@ namespace Anpr.Engine
         {
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public string GetText()
         {
             return pstring;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetText(string value)
         {
             pstring = value;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public Rectangle GetArea()
         {
             return platergn;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetArea(Rectangle value)
         {
             platergn = value;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public ErrCode GetErrCode()
         {
             return pErrCode;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetErrCode(ErrCode value)
         {
             pErrCode = value;

@@ -68,12 +68,10 @@ namespace Anpr.Engine
             {
             }
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public Rectangle GetBounds()
         {
             return bounds;
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public PlateScanner GetScanner()
         {
             return scanner;

@@ -34,7 +34,6 @@ namespace Anpr.Engine
             block_array.Dispose();
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public int GetCount()
         {
             return count;

@@ -15,22 +15,18 @@ namespace Anpr.Engine
         private string footerText;
 
         static int seed;
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetHeader(byte[] value)
         {
             header = value;
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetBody(byte[] value)
         {
             body = value;
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetFooter(byte[] value)
         {
             footer = value;
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public byte Flags()
         {
             return (byte)Literals.GetInt32(10240);

@@ -65,7 +65,6 @@ namespace Anpr.Engine
             }
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public double GetScore()
         {
             return score;
