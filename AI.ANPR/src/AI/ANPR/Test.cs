@@ -23,10 +23,10 @@ namespace AI.ANPR
             ImageMat.CopyTo(menset, null);
             CvInvoke.Imwrite("whiteBordatest.jpg", ImageMat);
             CvInvoke.Imwrite("whiteBordaRedtest.jpg", menset);
-            // Each pass copies a region of menset chosen by ddd and shows it.
-            for (int ddd = Literals.GetInt32(10536); ddd < Literals.GetInt32(10544); ddd += Literals.GetInt32(10540))
+            // Each pass copies one quarter of menset and shows it.
+            for (int quarter = Literals.GetInt32(10536); quarter < Literals.GetInt32(10544); quarter += Literals.GetInt32(10540))
             {
-                Matrix<byte> CMenset = Utility.copyIplRect(menset, ddd);
+                Matrix<byte> CMenset = Utility.copyIplRect(menset, quarter);
                 Utility.imshowMatrixB(CMenset);
             }
 

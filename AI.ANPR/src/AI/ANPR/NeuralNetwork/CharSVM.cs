@@ -31,7 +31,7 @@ namespace AI.ANPR.NeuralNetwork
             // c is the training label. Predictions are cast straight back to char, so it holds a
             // character code.
             character = c;
-            HOGFeature = CharSVM.HogDiscription(anyimg);
+            HOGFeature = HogDiscription(anyimg);
         }
 
         /// <summary>
